@@ -1,0 +1,357 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[System.Serializable]
+public partial class Car : MonoBehaviour
+{
+    public float steering = 0;
+    public float speed = 0;
+    public float minSpeed = 0;
+    public float maxSpeed = 0;
+    public Material idleBrakingLight = null;
+    public Material activeBrakingLight = null;
+    public float runDistance = 0;
+    public float startPosition = 0;
+    public bool accelerating = false;
+    public bool braking = false;
+    public bool gameOver = false;
+    GameObject umbra = null;
+    public GameObject usedCar = null;
+    public GameObject[] allCars = null;
+    GameObject[] brakingLights = null;
+    float minLimit = 0;
+    float maxLimit = 0;
+    public Text distanceText = null;
+    public Text speedText = null;
+    public bool allowedToAccelerate = true;
+    public Image crackedWindow = null;
+    public float crackedAlpha = 0;
+    public float timeToFinish = 120;
+    public Text timeText = null;
+    public int steeringFromButtons = 0;
+    public float buttonsSteering = 0;
+    public Image gameOverImage = null;
+    public float timeAfterGameOver = 0;
+    public bool once = true;
+    public AudioClip crashSound = null;
+    public string controlMode = null;
+
+    public virtual void Awake()
+    {
+        usedCar = GameObject.Find(PlayerPrefs.GetString("car", "charger"));
+    }
+
+    public virtual void Start()
+    {
+        controlMode = PlayerPrefs.GetString("controllerMode", "accelerometer");
+        crackedWindow = (GameObject.Find("crackedWindow").GetComponent(typeof(Image)) as Image);
+        distanceText = (GameObject.Find("distance").GetComponent(typeof(Text)) as Text);
+        startPosition = usedCar.transform.position.x;
+        gameOverImage = (GameObject.Find("gameOver").GetComponent(typeof(Image)) as Image);
+        speedText = (GameObject.Find("speed").GetComponent(typeof(Text)) as Text);
+        timeAfterGameOver = 0;
+        InitializeVariables();
+        if(usedCar.name == "charger")
+        {
+            brakingLights = new GameObject [1];
+            brakingLights[ 0 ] = usedCar.transform.FindChild("caroserie").FindChild("brakeLights").FindChild("brake1").gameObject;
+        }
+        else
+        {
+            brakingLights = new GameObject [2];
+            brakingLights[ 0 ] = usedCar.transform.FindChild("caroserie").FindChild("brakeLights").FindChild("brake1").gameObject;
+            brakingLights[ 1 ] = usedCar.transform.FindChild("caroserie").FindChild("brakeLights").FindChild("brake2").gameObject;
+        }
+
+        allCars = GameObject.FindGameObjectsWithTag("car");
+        
+        for(int i = 0; i < allCars.Length; i++)
+        {
+            if(allCars[ i ] != usedCar)
+                Destroy(allCars[ i ]);
+        }
+        umbra = usedCar.transform.FindChild("umbra").gameObject;
+        speed = 0;
+        if(PlayerPrefs.GetString("gameMode", "freeRide") == "endless")
+            timeToFinish = 0;
+        else
+            if(PlayerPrefs.GetString("gameMode", "freeRide") == "freeRide")
+                timeToFinish = 0;
+            else
+                if(PlayerPrefs.GetString("gameMode", "freeRide") == "timeTrial")
+                    timeToFinish = 2 * 60;
+                else;
+        timeText = (GameObject.Find("timeText").GetComponent(typeof(Text)) as Text);
+        (GameObject.Find("timeText").GetComponent(typeof(Text)) as Text).enabled = true;
+        if(PlayerPrefs.GetString("controllerMode", "accelerometer") == "accelerometer")
+        {
+            (GameObject.Find("frana").GetComponent(typeof(RectTransform)) as RectTransform).anchorMin = new Vector2 ((float)0.09844945, (float)0.1453227);
+            (GameObject.Find("frana").GetComponent(typeof(RectTransform)) as RectTransform).anchorMax = new Vector2 ((float)0.1675739, (float)0.2775226);
+            EnableObject("left", false);
+            EnableObject("right", false);
+        }
+        else
+            if(PlayerPrefs.GetString("controllerMode", "accelerometer") == "buttons")
+            {
+                (GameObject.Find("frana").GetComponent(typeof(RectTransform)) as RectTransform).anchorMin = new Vector2 ((float)0.733962, (float)0.1329655);
+                (GameObject.Find("frana").GetComponent(typeof(RectTransform)) as RectTransform).anchorMax = new Vector2 ((float)0.8030865, (float)0.2651654);
+            }
+            else;
+        if(PlayerPrefs.GetString("car", "charger") == "charger")
+        {
+            maxSpeed = 130;
+        }
+        else
+            if(PlayerPrefs.GetString("car") == "mercedes")
+            {
+                maxSpeed = 165;
+            }
+            else
+                if(PlayerPrefs.GetString("car") == "lambo")
+                {
+                    maxSpeed = 200;
+                }
+                else;
+    }
+
+    public virtual void Update()
+    {
+        (GetComponent(typeof(AudioSource)) as AudioSource).pitch = speed / maxSpeed + (float)0.3;
+        CarEngine();
+        CarSteering();
+        GameOverCheck();
+        HandleUmbra();
+        CarLimits();
+        CalculateDistance();
+        CrackedWindow();
+        TimeHandle();
+    }
+
+    public virtual void InitializeVariables()
+    {
+        minLimit = (float)-47.04;
+        maxLimit = (float)-42.176;
+    }
+
+    public virtual void TimeHandle()
+    {
+        if(PlayerPrefs.GetString("gameMode", "freeRide") == "timeTrial")
+        {
+            timeToFinish = timeToFinish - Time.deltaTime;
+            timeToFinish = Mathf.Max(timeToFinish, (float)0.1);
+        }
+        else
+            timeToFinish = timeToFinish + Time.deltaTime;
+        string minutes = null;
+        if(timeToFinish % 60 >= 10)
+            minutes = (timeToFinish % 60).ToString("F0");
+        else
+            minutes = "0" + (timeToFinish % 60).ToString("F0");
+        timeText.text = (Mathf.CeilToInt(timeToFinish / 60) - 1).ToString("F0") + ":" + minutes;
+    }
+
+    public virtual void OnLeftDown()
+    {
+        steeringFromButtons = -1;
+    }
+
+    public virtual void OnLeftUp()
+    {
+        steeringFromButtons = 0;
+    }
+
+    public virtual void OnRightDown()
+    {
+        steeringFromButtons = 1;
+    }
+
+    public virtual void OnRightUp()
+    {
+        steeringFromButtons = 0;
+    }
+
+    public virtual void OnAccelerateDown()
+    {
+        accelerating = true;
+    }
+
+    public virtual void OnAccelerateUp()
+    {
+        accelerating = false;
+    }
+
+    public virtual void OnBrakeDown()
+    {
+        braking = true;
+        for(int i = 0; i < brakingLights.Length; i++)
+            brakingLights[ i ].GetComponent<Renderer>().material = activeBrakingLight;
+    }
+
+    public virtual void OnBrakeUp()
+    {
+        braking = false;
+        for(int i = 0; i < brakingLights.Length; i++)
+            brakingLights[ i ].GetComponent<Renderer>().material = idleBrakingLight;
+    }
+
+    public virtual void CrackedWindow()
+    {
+        if(crackedAlpha > 0)
+        {
+            crackedAlpha -= (float)0.5 * Time.deltaTime;
+            Color tbl = crackedWindow.color;
+            tbl.a = crackedAlpha;
+            crackedWindow.color = tbl;
+        }
+        else;
+    }
+
+    public virtual void CalculateDistance()
+    {
+        if(!gameOver)
+            runDistance = (startPosition - usedCar.transform.position.x) / 5;
+        else;
+        distanceText.text = runDistance.ToString("F0");
+    }
+
+    public virtual void CarSteering()
+    {
+        buttonsSteering = Mathf.Lerp(buttonsSteering, steeringFromButtons, Time.deltaTime * 2);
+        steering = Input.GetAxis("Horizontal") * speed * (float)0.001;
+        if(controlMode == "accelerometer")
+            steering += Input.acceleration.x * speed * (float)0.001;
+        else;
+        steering += buttonsSteering * speed * (float)0.001;
+        Vector3 tmpVar167 = usedCar.transform.position;
+        tmpVar167.z = usedCar.transform.position.z + steering;
+        usedCar.transform.position = tmpVar167;
+        Vector3 tmpVar168 = usedCar.transform.position;
+        tmpVar168.z = usedCar.transform.position.z + steering;
+        usedCar.transform.position = tmpVar168;
+        Vector3 tmpVar169 = usedCar.transform.localEulerAngles;
+        tmpVar169.y = usedCar.transform.localEulerAngles.y + steering;
+        usedCar.transform.localEulerAngles = tmpVar169;
+        Vector3 tmpVar170 = usedCar.transform.localEulerAngles;
+        tmpVar170.z = -steering * 100;
+        usedCar.transform.localEulerAngles = tmpVar170;
+    }
+
+    public virtual void CarEngine()
+    {
+        if(accelerating)
+        {
+            if(allowedToAccelerate)
+            {
+                speed = Mathf.Lerp(speed, maxSpeed, Time.deltaTime * (float)0.5);
+                if(usedCar.name == "lambo")
+                {
+                    Vector3 tmpVar171 = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
+                    tmpVar171.x = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.x, 355, 2 * Time.deltaTime);
+                    usedCar.transform.FindChild("caroserie").transform.localEulerAngles = tmpVar171;
+                }
+                else
+                {
+                    if(usedCar.name == "mercedes")
+                    {
+                        Vector3 tmpVar172 = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
+                        tmpVar172.x = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.x, 5, 2 * Time.deltaTime);
+                        usedCar.transform.FindChild("caroserie").transform.localEulerAngles = tmpVar172;
+                    }
+                    else
+                    {
+                        if(usedCar.name == "charger")
+                        {
+                            Vector3 tmpVar173 = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
+                            tmpVar173.z = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.z, 355, 2 * Time.deltaTime);
+                            usedCar.transform.FindChild("caroserie").transform.localEulerAngles = tmpVar173;
+                        }
+                        else;
+                    }
+                }
+            }
+            else;
+        }
+        else
+        {
+            if(braking)
+            {
+                speed = Mathf.Lerp(speed, 0, Time.deltaTime);
+                if(usedCar.name == "lambo")
+                {
+                    Vector3 tmpVar174 = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
+                    tmpVar174.x = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.x, 2, 2 * Time.deltaTime);
+                    usedCar.transform.FindChild("caroserie").transform.localEulerAngles = tmpVar174;
+                }
+                else
+                {
+                    if(usedCar.name == "mercedes")
+                    {
+                        Vector3 tmpVar175 = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
+                        tmpVar175.x = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.x, 358, 2 * Time.deltaTime);
+                        usedCar.transform.FindChild("caroserie").transform.localEulerAngles = tmpVar175;
+                    }
+                    else
+                    {
+                        if(usedCar.name == "charger")
+                        {
+                            Vector3 tmpVar176 = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
+                            tmpVar176.z = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.z, 2, 2 * Time.deltaTime);
+                            usedCar.transform.FindChild("caroserie").transform.localEulerAngles = tmpVar176;
+                        }
+                        else;
+                    }
+                }
+            }
+            else
+            {
+                speed = Mathf.Lerp(speed, minSpeed, Time.deltaTime * (float)0.5);
+                Vector3 tmpVar177 = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
+                tmpVar177.x = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.x, 0, 2 * Time.deltaTime);
+                usedCar.transform.FindChild("caroserie").transform.localEulerAngles = tmpVar177;
+                Vector3 tmpVar178 = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
+                tmpVar178.z = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.z, 0, 2 * Time.deltaTime);
+                usedCar.transform.FindChild("caroserie").transform.localEulerAngles = tmpVar178;
+            }
+        }
+        usedCar.transform.Translate(0, 0, speed * (float)0.008);
+        speedText.text = speed.ToString("F0");
+    }
+
+    public virtual void GameOverCheck()
+    {
+        if(gameOver)
+        {
+            if(once)
+            {
+                timeAfterGameOver = 2;
+                gameOverImage.enabled = true;
+                once = false;
+                PlayerPrefs.SetFloat("cash", PlayerPrefs.GetFloat("cash") + runDistance);
+                PlayerPrefs.Save();
+            }
+            else;
+            if(timeAfterGameOver > 0)
+                timeAfterGameOver -= Time.deltaTime;
+            else
+                Application.LoadLevel("final");
+        }
+        else;
+    }
+
+    public virtual void CarLimits()
+    {
+        Vector3 tmpVar179 = usedCar.transform.position;
+        tmpVar179.z = Mathf.Clamp(usedCar.transform.position.z, minLimit, maxLimit);
+        usedCar.transform.position = tmpVar179;
+        if(maxLimit - usedCar.transform.position.z < 2 || usedCar.transform.position.z - minLimit < 2)
+        {
+            Vector3 tmpVar180 = usedCar.transform.localEulerAngles;
+            tmpVar180.y = 270;
+            usedCar.transform.localEulerAngles = tmpVar180;
+        }
+    }
+
+    public virtual void Main()
+    {
+    }
+}
