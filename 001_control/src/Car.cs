@@ -338,6 +338,18 @@ public partial class Car : MonoBehaviour
         else;
     }
 
+    public virtual void HandleUmbra()
+    {
+        Vector3 tmpVar182 = umbra.transform.localEulerAngles;
+        tmpVar182.z = steering * 100;
+        umbra.transform.localEulerAngles = tmpVar182;
+    }
+
+    public virtual void EnableObject(string name, bool state)
+    {
+        (GameObject.Find(name).GetComponent(typeof(Image)) as Image).enabled = state;
+    }
+
     public virtual void CarLimits()
     {
         Vector3 tmpVar179 = usedCar.transform.position;

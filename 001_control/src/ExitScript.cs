@@ -48,6 +48,11 @@ public partial class ExitScript : MonoBehaviour
         Application.Quit();
     }
 
+    public virtual void ToggleMood(string name, bool state)
+    {
+        (GameObject.Find(name).GetComponent(typeof(Image)) as Image).enabled = state;
+    }
+
     public virtual void Main()
     {
         DontDestroyOnLoad( this );

@@ -178,6 +178,11 @@ public partial class carControl : MonoBehaviour
         ChangeCar();
     }
 
+    public virtual void EnableObject(string name, bool state)
+    {
+        (GameObject.Find(name).GetComponent(typeof(Image)) as Image).enabled = state;
+    }
+
     public virtual void Main()
     {
     }

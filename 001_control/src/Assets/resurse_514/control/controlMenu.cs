@@ -89,6 +89,14 @@ public partial class controlMenu : MonoBehaviour
         HandleGroups("optionsPanel", false);
     }
 
+    public void HandleGroups(string groupName, bool state)
+    {
+        CanvasGroup group = GameObject.Find(groupName).GetComponent<CanvasGroup>();
+        group.alpha = state ? 1 : 0;
+        group.interactable = state;
+        group.blocksRaycasts = state;
+    }
+
     public void UpdateControlOptions()
     {
         if (PlayerPrefs.GetString("controllerMode", "accelerometer") == "buttons")

@@ -91,6 +91,31 @@ public partial class trafficControl : MonoBehaviour
         transform.Translate(0.05f, 0, 0.05f);
     }
 
+    public void SariCuMasina()
+    {
+        if (transform.position.x > usedCar.transform.position.x + 30)
+        {
+            transform.position = new Vector3(usedCar.transform.position.x - Random.Range(150f, 300f), transform.position.y, lanes[Random.Range(0, 4)]);
+            transform.localEulerAngles = new Vector3(0, originalAngle, 0);
+            crashed = false;
+            elapsedTime = 0;
+            for (int i = 0; i < numberOfChildren; i++)
+            {
+                transform.GetChild(i).GetComponent<Renderer>().enabled = true;
+            }
+            SetSpeed();
+        }
+    }
+
+    public void BlinkCar()
+    {
+        elapsedTime += Time.deltaTime;
+        for (int i = 0; i < numberOfChildren; i++)
+        {
+            transform.GetChild(i).GetComponent<Renderer>().enabled = elapsedTime % 0.4f < 0.2f;
+        }
+    }
+
     public void SetSpeed()
     {
         int ceva = Random.Range(0, 10);

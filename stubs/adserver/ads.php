@@ -1,0 +1,1 @@
+http://www.adserver.example/ad.png|market://details?id=com.example.newgame|1
