@@ -364,6 +364,7 @@ namespace UnityEngine
 
         public static void LoadNow(string name)
         {
+            pending = null;
             foreach (GameObject go in GameObject.all.ToArray())
             {
                 Transform root = go.transform;
@@ -437,11 +438,7 @@ namespace UnityEngine
             Input.keysDown.Clear();
             Input.touches = new Touch[0];
             if (pending != null)
-            {
-                string name = pending;
-                pending = null;
-                LoadNow(name);
-            }
+                LoadNow(pending);
         }
 
         static bool Overlap(Collider a, Collider b)
