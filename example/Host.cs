@@ -70,7 +70,7 @@ public static class Host
         }
         catch (Exception e)
         {
-            Console.Error.WriteLine(e.GetBaseException().GetType().Name + ": " + e.GetBaseException().Message);
+            Engine.Report(e.GetBaseException());
         }
         Engine.Frame();
     }

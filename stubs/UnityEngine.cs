@@ -398,10 +398,13 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                Console.Error.WriteLine(e.InnerException.GetType().Name + ": " + e.InnerException.Message);
+                Report(e.InnerException);
                 return null;
             }
         }
+
+        // A script's exception is printed, as Unity's console does, and the frame goes on.
+        public static void Report(Exception e) => Console.Error.WriteLine(e.GetType().Name + ": " + e.Message);
 
         static void Step(MonoBehaviour b)
         {
@@ -412,7 +415,7 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                Console.Error.WriteLine(e.GetType().Name + ": " + e.Message);
+                Report(e);
                 b.routine = null;
             }
         }
