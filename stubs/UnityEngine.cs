@@ -381,7 +381,6 @@ namespace UnityEngine
             {
                 b.awoken = true;
                 Send(b, "Awake");
-                Send(b, "Main");
             }
         }
 

@@ -177,8 +177,10 @@ public class GameTests
         Assert.Equal("charger", Get<Image>("car").sprite.name);
         Assert.True(Get<Image>("selectButton").enabled && !Get<Image>("buyButton").enabled && !Get<Image>("locked").enabled);
         Host.Swipe(50);
+        Host.Click("carControl.OnNext");
         Assert.Equal("charger", Get<Image>("car").sprite.name);
         Host.Swipe(-50);
+        Host.Swipe(0);
         Assert.Equal("mercedes", Get<Image>("car").sprite.name);
         Assert.True(Get<Image>("buyButton").enabled && !Get<Image>("selectButton").enabled);
         Host.Click("carControl.OnBuy");
@@ -187,6 +189,7 @@ public class GameTests
         Host.Swipe(-50);
         Host.Swipe(-50);
         Assert.Equal("lambo", Get<Image>("car").sprite.name);
+        Host.Click("carControl.OnPrev");
         Host.Click("carControl.OnNext");
         Host.Click("carControl.OnSelect");
         Assert.Equal("mercedes", PlayerPrefs.GetString("car"));

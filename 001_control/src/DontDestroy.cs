@@ -12,7 +12,7 @@ public class DontDestroy : MonoBehaviour
             (GetComponent(typeof(AudioSource)) as AudioSource).volume = PlayerPrefs.GetInt("soundState", 1);
     }
 
-    public virtual void Main()
+    public virtual void Awake()
     {
         DontDestroyOnLoad( this );
     }

@@ -53,7 +53,7 @@ public partial class ExitScript : MonoBehaviour
         (GameObject.Find(name).GetComponent(typeof(Image)) as Image).enabled = state;
     }
 
-    public virtual void Main()
+    public virtual void Awake()
     {
         DontDestroyOnLoad( this );
     }

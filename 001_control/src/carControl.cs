@@ -60,6 +60,9 @@ public partial class carControl : MonoBehaviour
                         }
                         else;
                 else;
+                if(Input.GetTouch(i).phase == TouchPhase.Ended)
+                    delta = 0;
+                else;
             }
         }
         else;
@@ -67,13 +70,17 @@ public partial class carControl : MonoBehaviour
 
     public virtual void OnNext()
     {
-        carNumber--;
+        if(carNumber > 1)
+            carNumber--;
+        else;
         ChangeCar();
     }
 
     public virtual void OnPrev()
     {
-        carNumber++;
+        if(carNumber < 3)
+            carNumber++;
+        else;
         ChangeCar();
     }
 
