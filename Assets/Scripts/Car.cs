@@ -222,18 +222,18 @@ public partial class Car : MonoBehaviour
             steering += Input.acceleration.x * speed * (float)0.001;
         else;
         steering += buttonsSteering * speed * (float)0.001;
-        Vector3 tmpVar167 = usedCar.transform.position;
-        tmpVar167.z = usedCar.transform.position.z + steering;
-        usedCar.transform.position = tmpVar167;
-        Vector3 tmpVar168 = usedCar.transform.position;
-        tmpVar168.z = usedCar.transform.position.z + steering;
-        usedCar.transform.position = tmpVar168;
-        Vector3 tmpVar169 = usedCar.transform.localEulerAngles;
-        tmpVar169.y = usedCar.transform.localEulerAngles.y + steering;
-        usedCar.transform.localEulerAngles = tmpVar169;
-        Vector3 tmpVar170 = usedCar.transform.localEulerAngles;
-        tmpVar170.z = -steering * 100;
-        usedCar.transform.localEulerAngles = tmpVar170;
+        Vector3 position = usedCar.transform.position;
+        position.z = usedCar.transform.position.z + steering;
+        usedCar.transform.position = position;
+        position = usedCar.transform.position;
+        position.z = usedCar.transform.position.z + steering;
+        usedCar.transform.position = position;
+        Vector3 angles = usedCar.transform.localEulerAngles;
+        angles.y = usedCar.transform.localEulerAngles.y + steering;
+        usedCar.transform.localEulerAngles = angles;
+        angles = usedCar.transform.localEulerAngles;
+        angles.z = -steering * 100;
+        usedCar.transform.localEulerAngles = angles;
     }
 
     public virtual void CarEngine()
@@ -245,25 +245,25 @@ public partial class Car : MonoBehaviour
                 speed = Mathf.Lerp(speed, maxSpeed, Time.deltaTime * (float)0.5);
                 if(usedCar.name == "lambo")
                 {
-                    Vector3 tmpVar171 = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
-                    tmpVar171.x = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.x, 355, 2 * Time.deltaTime);
-                    usedCar.transform.FindChild("caroserie").transform.localEulerAngles = tmpVar171;
+                    Vector3 bodyAngles = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
+                    bodyAngles.x = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.x, 355, 2 * Time.deltaTime);
+                    usedCar.transform.FindChild("caroserie").transform.localEulerAngles = bodyAngles;
                 }
                 else
                 {
                     if(usedCar.name == "mercedes")
                     {
-                        Vector3 tmpVar172 = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
-                        tmpVar172.x = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.x, 5, 2 * Time.deltaTime);
-                        usedCar.transform.FindChild("caroserie").transform.localEulerAngles = tmpVar172;
+                        Vector3 bodyAngles = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
+                        bodyAngles.x = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.x, 5, 2 * Time.deltaTime);
+                        usedCar.transform.FindChild("caroserie").transform.localEulerAngles = bodyAngles;
                     }
                     else
                     {
                         if(usedCar.name == "charger")
                         {
-                            Vector3 tmpVar173 = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
-                            tmpVar173.z = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.z, 355, 2 * Time.deltaTime);
-                            usedCar.transform.FindChild("caroserie").transform.localEulerAngles = tmpVar173;
+                            Vector3 bodyAngles = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
+                            bodyAngles.z = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.z, 355, 2 * Time.deltaTime);
+                            usedCar.transform.FindChild("caroserie").transform.localEulerAngles = bodyAngles;
                         }
                         else;
                     }
@@ -278,25 +278,25 @@ public partial class Car : MonoBehaviour
                 speed = Mathf.Lerp(speed, 0, Time.deltaTime);
                 if(usedCar.name == "lambo")
                 {
-                    Vector3 tmpVar174 = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
-                    tmpVar174.x = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.x, 2, 2 * Time.deltaTime);
-                    usedCar.transform.FindChild("caroserie").transform.localEulerAngles = tmpVar174;
+                    Vector3 bodyAngles = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
+                    bodyAngles.x = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.x, 2, 2 * Time.deltaTime);
+                    usedCar.transform.FindChild("caroserie").transform.localEulerAngles = bodyAngles;
                 }
                 else
                 {
                     if(usedCar.name == "mercedes")
                     {
-                        Vector3 tmpVar175 = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
-                        tmpVar175.x = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.x, 358, 2 * Time.deltaTime);
-                        usedCar.transform.FindChild("caroserie").transform.localEulerAngles = tmpVar175;
+                        Vector3 bodyAngles = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
+                        bodyAngles.x = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.x, 358, 2 * Time.deltaTime);
+                        usedCar.transform.FindChild("caroserie").transform.localEulerAngles = bodyAngles;
                     }
                     else
                     {
                         if(usedCar.name == "charger")
                         {
-                            Vector3 tmpVar176 = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
-                            tmpVar176.z = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.z, 2, 2 * Time.deltaTime);
-                            usedCar.transform.FindChild("caroserie").transform.localEulerAngles = tmpVar176;
+                            Vector3 bodyAngles = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
+                            bodyAngles.z = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.z, 2, 2 * Time.deltaTime);
+                            usedCar.transform.FindChild("caroserie").transform.localEulerAngles = bodyAngles;
                         }
                         else;
                     }
@@ -305,12 +305,12 @@ public partial class Car : MonoBehaviour
             else
             {
                 speed = Mathf.Lerp(speed, minSpeed, Time.deltaTime * (float)0.5);
-                Vector3 tmpVar177 = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
-                tmpVar177.x = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.x, 0, 2 * Time.deltaTime);
-                usedCar.transform.FindChild("caroserie").transform.localEulerAngles = tmpVar177;
-                Vector3 tmpVar178 = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
-                tmpVar178.z = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.z, 0, 2 * Time.deltaTime);
-                usedCar.transform.FindChild("caroserie").transform.localEulerAngles = tmpVar178;
+                Vector3 bodyAngles = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
+                bodyAngles.x = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.x, 0, 2 * Time.deltaTime);
+                usedCar.transform.FindChild("caroserie").transform.localEulerAngles = bodyAngles;
+                bodyAngles = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
+                bodyAngles.z = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.z, 0, 2 * Time.deltaTime);
+                usedCar.transform.FindChild("caroserie").transform.localEulerAngles = bodyAngles;
             }
         }
         usedCar.transform.Translate(0, 0, speed * (float)0.008);
@@ -340,9 +340,9 @@ public partial class Car : MonoBehaviour
 
     public virtual void HandleUmbra()
     {
-        Vector3 tmpVar182 = umbra.transform.localEulerAngles;
-        tmpVar182.z = steering * 100;
-        umbra.transform.localEulerAngles = tmpVar182;
+        Vector3 angles = umbra.transform.localEulerAngles;
+        angles.z = steering * 100;
+        umbra.transform.localEulerAngles = angles;
     }
 
     public virtual void EnableObject(string name, bool state)
@@ -352,14 +352,14 @@ public partial class Car : MonoBehaviour
 
     public virtual void CarLimits()
     {
-        Vector3 tmpVar179 = usedCar.transform.position;
-        tmpVar179.z = Mathf.Clamp(usedCar.transform.position.z, minLimit, maxLimit);
-        usedCar.transform.position = tmpVar179;
+        Vector3 position = usedCar.transform.position;
+        position.z = Mathf.Clamp(usedCar.transform.position.z, minLimit, maxLimit);
+        usedCar.transform.position = position;
         if(maxLimit - usedCar.transform.position.z < 2 || usedCar.transform.position.z - minLimit < 2)
         {
-            Vector3 tmpVar180 = usedCar.transform.localEulerAngles;
-            tmpVar180.y = 270;
-            usedCar.transform.localEulerAngles = tmpVar180;
+            Vector3 angles = usedCar.transform.localEulerAngles;
+            angles.y = 270;
+            usedCar.transform.localEulerAngles = angles;
         }
     }
 

@@ -15,9 +15,9 @@ public class MoveMap : MonoBehaviour
     {
         if(transform.position.x - car.transform.position.x > 1000)
         {
-            Vector3 tmpVar181 = transform.position;
-            tmpVar181.x = transform.position.x - 1945.3f;
-            transform.position = tmpVar181;
+            Vector3 position = transform.position;
+            position.x = transform.position.x - 1945.3f;
+            transform.position = position;
         }
         else;
     }
