@@ -142,12 +142,12 @@ public partial class Car : MonoBehaviour
         }
         else
             timeToFinish = timeToFinish + Time.deltaTime;
-        string minutes = null;
+        string seconds = null;
         if(timeToFinish % 60 >= 10)
-            minutes = (timeToFinish % 60).ToString("F0");
+            seconds = (timeToFinish % 60).ToString("F0");
         else
-            minutes = "0" + (timeToFinish % 60).ToString("F0");
-        timeText.text = (Mathf.CeilToInt(timeToFinish / 60) - 1).ToString("F0") + ":" + minutes;
+            seconds = "0" + (timeToFinish % 60).ToString("F0");
+        timeText.text = (Mathf.CeilToInt(timeToFinish / 60) - 1).ToString("F0") + ":" + seconds;
     }
 
     public virtual void OnLeftDown()
@@ -199,9 +199,9 @@ public partial class Car : MonoBehaviour
         if(crackedAlpha > 0)
         {
             crackedAlpha -= (float)0.5 * Time.deltaTime;
-            Color tbl = crackedWindow.color;
-            tbl.a = crackedAlpha;
-            crackedWindow.color = tbl;
+            Color color = crackedWindow.color;
+            color.a = crackedAlpha;
+            crackedWindow.color = color;
         }
         else;
     }

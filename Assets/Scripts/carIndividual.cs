@@ -39,11 +39,9 @@ public class carIndividual : MonoBehaviour
                 (collider.GetComponent(typeof(trafficControl)) as trafficControl).speed = 0;
                 carDamage -= ((GameObject.Find("carControl").GetComponent(typeof(Car)) as Car).speed + (collider.GetComponent(typeof(trafficControl)) as trafficControl).speed) * 7;
                 carDamage = Mathf.Max(0, carDamage);
-                float t = carDamage / 100;
-                float g = t;
-                Color tbl = carDamageImage.color;
-                tbl.g = g;
-                carDamageImage.color = tbl;
+                Color color = carDamageImage.color;
+                color.g = carDamage / 100;
+                carDamageImage.color = color;
                 carDamageText.text = carDamage.ToString("F0") + "%";
                 if(carDamage == 0)
                     (GameObject.Find("carControl").GetComponent(typeof(Car)) as Car).gameOver = true;

@@ -95,7 +95,7 @@ public partial class trafficControl : MonoBehaviour
     {
         if (transform.position.x > usedCar.transform.position.x + 30)
         {
-            transform.position = new Vector3(usedCar.transform.position.x - Random.Range(150f, 300f), transform.position.y, lanes[Random.Range(0, 4)]);
+            transform.position = new Vector3(usedCar.transform.position.x - Random.Range(150f, 300f), transform.position.y, lanes[Random.Range(0, lanes.Length)]);
             transform.localEulerAngles = new Vector3(0, originalAngle, 0);
             crashed = false;
             elapsedTime = 0;
@@ -118,7 +118,7 @@ public partial class trafficControl : MonoBehaviour
 
     public void SetSpeed()
     {
-        int ceva = Random.Range(0, 10);
-        speed = 0.25f + ceva * 0.015f;
+        int speedStep = Random.Range(0, 10);
+        speed = 0.25f + speedStep * 0.015f;
     }
 }
