@@ -85,16 +85,16 @@ public partial class Car : MonoBehaviour
         (GameObject.Find("timeText").GetComponent(typeof(Text)) as Text).enabled = true;
         if(PlayerPrefs.GetString("controllerMode", "accelerometer") == "accelerometer")
         {
-            (GameObject.Find("frana").GetComponent(typeof(RectTransform)) as RectTransform).anchorMin = new Vector2 ((float)0.09844945, (float)0.1453227);
-            (GameObject.Find("frana").GetComponent(typeof(RectTransform)) as RectTransform).anchorMax = new Vector2 ((float)0.1675739, (float)0.2775226);
+            (GameObject.Find("frana").GetComponent(typeof(RectTransform)) as RectTransform).anchorMin = new Vector2 (0.09844945f, 0.1453227f);
+            (GameObject.Find("frana").GetComponent(typeof(RectTransform)) as RectTransform).anchorMax = new Vector2 (0.1675739f, 0.2775226f);
             EnableObject("left", false);
             EnableObject("right", false);
         }
         else
             if(PlayerPrefs.GetString("controllerMode", "accelerometer") == "buttons")
             {
-                (GameObject.Find("frana").GetComponent(typeof(RectTransform)) as RectTransform).anchorMin = new Vector2 ((float)0.733962, (float)0.1329655);
-                (GameObject.Find("frana").GetComponent(typeof(RectTransform)) as RectTransform).anchorMax = new Vector2 ((float)0.8030865, (float)0.2651654);
+                (GameObject.Find("frana").GetComponent(typeof(RectTransform)) as RectTransform).anchorMin = new Vector2 (0.733962f, 0.1329655f);
+                (GameObject.Find("frana").GetComponent(typeof(RectTransform)) as RectTransform).anchorMax = new Vector2 (0.8030865f, 0.2651654f);
             }
             else;
         if(PlayerPrefs.GetString("car", "charger") == "charger")
@@ -116,7 +116,7 @@ public partial class Car : MonoBehaviour
 
     public virtual void Update()
     {
-        (GetComponent(typeof(AudioSource)) as AudioSource).pitch = speed / maxSpeed + (float)0.3;
+        (GetComponent(typeof(AudioSource)) as AudioSource).pitch = speed / maxSpeed + 0.3f;
         CarEngine();
         CarSteering();
         GameOverCheck();
@@ -129,8 +129,8 @@ public partial class Car : MonoBehaviour
 
     public virtual void InitializeVariables()
     {
-        minLimit = (float)-47.04;
-        maxLimit = (float)-42.176;
+        minLimit = -47.04f;
+        maxLimit = -42.176f;
     }
 
     public virtual void TimeHandle()
@@ -138,7 +138,7 @@ public partial class Car : MonoBehaviour
         if(PlayerPrefs.GetString("gameMode", "freeRide") == "timeTrial")
         {
             timeToFinish = timeToFinish - Time.deltaTime;
-            timeToFinish = Mathf.Max(timeToFinish, (float)0.1);
+            timeToFinish = Mathf.Max(timeToFinish, 0.1f);
         }
         else
             timeToFinish = timeToFinish + Time.deltaTime;
@@ -198,7 +198,7 @@ public partial class Car : MonoBehaviour
     {
         if(crackedAlpha > 0)
         {
-            crackedAlpha -= (float)0.5 * Time.deltaTime;
+            crackedAlpha -= 0.5f * Time.deltaTime;
             Color color = crackedWindow.color;
             color.a = crackedAlpha;
             crackedWindow.color = color;
@@ -217,11 +217,11 @@ public partial class Car : MonoBehaviour
     public virtual void CarSteering()
     {
         buttonsSteering = Mathf.Lerp(buttonsSteering, steeringFromButtons, Time.deltaTime * 2);
-        steering = Input.GetAxis("Horizontal") * speed * (float)0.001;
+        steering = Input.GetAxis("Horizontal") * speed * 0.001f;
         if(controlMode == "accelerometer")
-            steering += Input.acceleration.x * speed * (float)0.001;
+            steering += Input.acceleration.x * speed * 0.001f;
         else;
-        steering += buttonsSteering * speed * (float)0.001;
+        steering += buttonsSteering * speed * 0.001f;
         Vector3 position = usedCar.transform.position;
         position.z = usedCar.transform.position.z + steering;
         usedCar.transform.position = position;
@@ -242,7 +242,7 @@ public partial class Car : MonoBehaviour
         {
             if(allowedToAccelerate)
             {
-                speed = Mathf.Lerp(speed, maxSpeed, Time.deltaTime * (float)0.5);
+                speed = Mathf.Lerp(speed, maxSpeed, Time.deltaTime * 0.5f);
                 if(usedCar.name == "lambo")
                 {
                     Vector3 bodyAngles = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
@@ -304,7 +304,7 @@ public partial class Car : MonoBehaviour
             }
             else
             {
-                speed = Mathf.Lerp(speed, minSpeed, Time.deltaTime * (float)0.5);
+                speed = Mathf.Lerp(speed, minSpeed, Time.deltaTime * 0.5f);
                 Vector3 bodyAngles = usedCar.transform.FindChild("caroserie").transform.localEulerAngles;
                 bodyAngles.x = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.x, 0, 2 * Time.deltaTime);
                 usedCar.transform.FindChild("caroserie").transform.localEulerAngles = bodyAngles;
@@ -313,7 +313,7 @@ public partial class Car : MonoBehaviour
                 usedCar.transform.FindChild("caroserie").transform.localEulerAngles = bodyAngles;
             }
         }
-        usedCar.transform.Translate(0, 0, speed * (float)0.008);
+        usedCar.transform.Translate(0, 0, speed * 0.008f);
         speedText.text = speed.ToString("F0");
     }
 

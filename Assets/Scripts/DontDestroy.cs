@@ -7,7 +7,7 @@ public class DontDestroy : MonoBehaviour
     public virtual void Update()
     {
         if(Application.loadedLevelName == "game")
-            (GetComponent(typeof(AudioSource)) as AudioSource).volume = Mathf.Min((float)0.7, PlayerPrefs.GetInt("soundState", 1));
+            (GetComponent(typeof(AudioSource)) as AudioSource).volume = Mathf.Min(0.7f, PlayerPrefs.GetInt("soundState", 1));
         else
             (GetComponent(typeof(AudioSource)) as AudioSource).volume = PlayerPrefs.GetInt("soundState", 1);
     }

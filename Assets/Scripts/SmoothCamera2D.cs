@@ -21,9 +21,9 @@ public class SmoothCamera2D : MonoBehaviour
     {
         target = (GameObject.Find("carControl").GetComponent(typeof(Car)) as Car).usedCar;
         camPos = new Vector4 [3];
-        camPos[ 0 ] = new Vector4 ((float)2.03, (float)0.67, 0, (float)0.15);
-        camPos[ 1 ] = new Vector4 ((float)2.84, (float)1.81, (float)0, (float)0.15);
-        camPos[ 2 ] = new Vector4 ((float)0.24, (float)0.81, (float)0, (float)0.76);
+        camPos[ 0 ] = new Vector4 (2.03f, 0.67f, 0, 0.15f);
+        camPos[ 1 ] = new Vector4 (2.84f, 1.81f, 0, 0.15f);
+        camPos[ 2 ] = new Vector4 (0.24f, 0.81f, 0, 0.76f);
         targetx = camPos[ counter ].x;
         targety = camPos[ counter ].y;
         targetz = camPos[ counter ].z;
