@@ -80,7 +80,6 @@ public partial class Car : MonoBehaviour
             else
                 if(PlayerPrefs.GetString("gameMode", "freeRide") == "timeTrial")
                     timeToFinish = 2 * 60;
-                else;
         timeText = (GameObject.Find("timeText").GetComponent(typeof(Text)) as Text);
         (GameObject.Find("timeText").GetComponent(typeof(Text)) as Text).enabled = true;
         if(PlayerPrefs.GetString("controllerMode", "accelerometer") == "accelerometer")
@@ -96,7 +95,6 @@ public partial class Car : MonoBehaviour
                 (GameObject.Find("frana").GetComponent(typeof(RectTransform)) as RectTransform).anchorMin = new Vector2 (0.733962f, 0.1329655f);
                 (GameObject.Find("frana").GetComponent(typeof(RectTransform)) as RectTransform).anchorMax = new Vector2 (0.8030865f, 0.2651654f);
             }
-            else;
         if(PlayerPrefs.GetString("car", "charger") == "charger")
         {
             maxSpeed = 130;
@@ -111,7 +109,6 @@ public partial class Car : MonoBehaviour
                 {
                     maxSpeed = 200;
                 }
-                else;
     }
 
     public virtual void Update()
@@ -203,14 +200,12 @@ public partial class Car : MonoBehaviour
             color.a = crackedAlpha;
             crackedWindow.color = color;
         }
-        else;
     }
 
     public virtual void CalculateDistance()
     {
         if(!gameOver)
             runDistance = (startPosition - usedCar.transform.position.x) / 5;
-        else;
         distanceText.text = runDistance.ToString("F0");
     }
 
@@ -220,7 +215,6 @@ public partial class Car : MonoBehaviour
         steering = Input.GetAxis("Horizontal") * speed * 0.001f;
         if(controlMode == "accelerometer")
             steering += Input.acceleration.x * speed * 0.001f;
-        else;
         steering += buttonsSteering * speed * 0.001f;
         Vector3 position = usedCar.transform.position;
         position.z = usedCar.transform.position.z + steering;
@@ -265,11 +259,9 @@ public partial class Car : MonoBehaviour
                             bodyAngles.z = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.z, 355, 2 * Time.deltaTime);
                             usedCar.transform.FindChild("caroserie").transform.localEulerAngles = bodyAngles;
                         }
-                        else;
                     }
                 }
             }
-            else;
         }
         else
         {
@@ -298,7 +290,6 @@ public partial class Car : MonoBehaviour
                             bodyAngles.z = Mathf.LerpAngle(usedCar.transform.FindChild("caroserie").transform.localEulerAngles.z, 2, 2 * Time.deltaTime);
                             usedCar.transform.FindChild("caroserie").transform.localEulerAngles = bodyAngles;
                         }
-                        else;
                     }
                 }
             }
@@ -329,13 +320,11 @@ public partial class Car : MonoBehaviour
                 PlayerPrefs.SetFloat("cash", PlayerPrefs.GetFloat("cash") + runDistance);
                 PlayerPrefs.Save();
             }
-            else;
             if(timeAfterGameOver > 0)
                 timeAfterGameOver -= Time.deltaTime;
             else
                 Application.LoadLevel("final");
         }
-        else;
     }
 
     public virtual void HandleUmbra()

@@ -10,7 +10,6 @@ public partial class ExitScript : MonoBehaviour
     {
         if(Input.GetKeyDown(KeyCode.Escape))
             OnExit();
-        else;
     }
 
     public virtual void OnExit()

@@ -19,7 +19,6 @@ public class MoveMap : MonoBehaviour
             position.x = transform.position.x - 1945.3f;
             transform.position = position;
         }
-        else;
     }
 
     public virtual void Main()

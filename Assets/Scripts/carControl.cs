@@ -37,7 +37,6 @@ public partial class carControl : MonoBehaviour
             {
                 if(Input.GetTouch(i).deltaPosition.x != 0)
                     delta = Input.GetTouch(i).deltaPosition.x;
-                else;
                 if(Input.GetTouch(i).phase == TouchPhase.Ended)
                     if(delta > 0)
                     {
@@ -46,7 +45,6 @@ public partial class carControl : MonoBehaviour
                             carNumber--;
                             ChangeCar();
                         }
-                        else;
                     }
                     else
                         if(delta < 0)
@@ -56,23 +54,17 @@ public partial class carControl : MonoBehaviour
                                 carNumber++;
                                 ChangeCar();
                             }
-                            else;
                         }
-                        else;
-                else;
                 if(Input.GetTouch(i).phase == TouchPhase.Ended)
                     delta = 0;
-                else;
             }
         }
-        else;
     }
 
     public virtual void OnNext()
     {
         if(carNumber > 1)
             carNumber--;
-        else;
         ChangeCar();
     }
 
@@ -80,7 +72,6 @@ public partial class carControl : MonoBehaviour
     {
         if(carNumber < 3)
             carNumber++;
-        else;
         ChangeCar();
     }
 
@@ -102,7 +93,6 @@ public partial class carControl : MonoBehaviour
                 else
                     if(PlayerPrefs.GetString("car", "charger") == "mercedes" || PlayerPrefs.GetString("car", "charger") == "lambo")
                         EnableObject("selectButton", true);
-                    else;
                 if(PlayerPrefs.GetFloat("cash", 10000) < mercedesValue)
                 {
                     lockedImage.sprite = priceMercedes;
@@ -124,7 +114,6 @@ public partial class carControl : MonoBehaviour
                     else
                         if(PlayerPrefs.GetString("car", "charger") == "lambo")
                             EnableObject("selectButton", true);
-                        else;
                     if(PlayerPrefs.GetFloat("cash", 10000) < lamboValue)
                     {
                         lockedImage.sprite = priceLambo;
@@ -136,7 +125,6 @@ public partial class carControl : MonoBehaviour
                         EnableObject("buyButton", true);
                     }
                 }
-                else;
     }
 
     public virtual void OnSelect()
@@ -158,7 +146,6 @@ public partial class carControl : MonoBehaviour
                     PlayerPrefs.SetString("car", "lambo");
                     PlayerPrefs.Save();
                 }
-                else;
         Application.LoadLevel("mode");
     }
 
@@ -181,7 +168,6 @@ public partial class carControl : MonoBehaviour
                     PlayerPrefs.SetString("car", "lambo");
                     PlayerPrefs.Save();
                 }
-                else;
         ChangeCar();
     }
 

@@ -33,7 +33,6 @@ public class carIndividual : MonoBehaviour
                     (GameObject.Find("carControl").GetComponent(typeof(Car)) as Car).crackedAlpha = 1;
                     GetComponent<AudioSource>().PlayOneShot(crashSound);
                 }
-                else;
                 (GameObject.Find("carControl").GetComponent(typeof(Car)) as Car).allowedToAccelerate = false;
                 (GameObject.Find("carControl").GetComponent(typeof(Car)) as Car).speed = 3;
                 (collider.GetComponent(typeof(trafficControl)) as trafficControl).speed = 0;
@@ -45,17 +44,14 @@ public class carIndividual : MonoBehaviour
                 carDamageText.text = carDamage.ToString("F0") + "%";
                 if(carDamage == 0)
                     (GameObject.Find("carControl").GetComponent(typeof(Car)) as Car).gameOver = true;
-                else;
             }
         }
-        else;
     }
 
     public virtual void OnTriggerExit(Collider collider)
     {
         if(collider.CompareTag("traffic"))
             (GameObject.Find("carControl").GetComponent(typeof(Car)) as Car).allowedToAccelerate = true;
-        else;
     }
 
     public virtual void Main()
