@@ -15,8 +15,4 @@ public class Butoane : MonoBehaviour
     {
         Application.OpenURL( "market://search?q=pub:EvleLix" );
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -351,8 +351,4 @@ public partial class Car : MonoBehaviour
             usedCar.transform.localEulerAngles = angles;
         }
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -20,8 +20,4 @@ public class MoveMap : MonoBehaviour
             transform.position = position;
         }
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -51,8 +51,4 @@ public class SmoothCamera2D : MonoBehaviour
         else
             counter++;
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -175,8 +175,4 @@ public partial class carControl : MonoBehaviour
     {
         (GameObject.Find(name).GetComponent(typeof(Image)) as Image).enabled = state;
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -53,8 +53,4 @@ public class carIndividual : MonoBehaviour
         if(collider.CompareTag("traffic"))
             (GameObject.Find("carControl").GetComponent(typeof(Car)) as Car).allowedToAccelerate = true;
     }
-
-    public virtual void Main()
-    {
-    }
 }
